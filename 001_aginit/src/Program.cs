@@ -42,7 +42,7 @@ namespace aginit
             }
 
             Console.WriteLine("Run AutoGreenBG.exe ...");
-            sw_[1].Reset();
+            sw_[1].Restart();
             try
             {
                 var strFilePath = Path.Combine(wokingDir.ExeDirectory, "AutoGreenBG.exe");
