@@ -183,8 +183,11 @@ namespace AutoGreenBG
 
 				/* Load the settings of Device search times */
 				m_autoGreenConfig.ReadDeviceRescanTimes(ref devRescanTimes);
-				// A stored 0 is taken as is, so the first missed scan acts at once (1 >= 0). The
-				// change handler substitutes 2 instead.
+				// A stored or missing 0 falls back to the default, as in the change handler.
+				if (devRescanTimes == 0)
+				{
+					devRescanTimes = VAL_DEFAULT_RESCAN_TIMES;
+				}
 				RescanTimes = devRescanTimes;
 
 				/* Load the settings of Device scan time - Units: Seconds */
