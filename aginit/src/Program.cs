@@ -11,21 +11,21 @@ namespace aginit
     {
         static void Main(string[] args)
         {
-            WorkingDirectory wokingDir;
-            Stopwatch[] sw_ = new Stopwatch[2];
+            WorkingDirectory workingDir;
+            Stopwatch[] stopwatches = new Stopwatch[2];
 
-            wokingDir = new WorkingDirectory(false);
-            wokingDir.Change2ExeDirectory();
+            workingDir = new WorkingDirectory(false);
+            workingDir.Change2ExeDirectory();
 
-            // sw_[0] spans the whole run and is printed last as the total time.
-            sw_[0] = Stopwatch.StartNew();
+            // stopwatches[0] spans the whole run and is printed last as the total time.
+            stopwatches[0] = Stopwatch.StartNew();
             Console.WriteLine("RunOnce initialization ...");
-            sw_[1] = Stopwatch.StartNew();
+            stopwatches[1] = Stopwatch.StartNew();
             try
             {
                 // The companion path is built from the executable's folder, so the entry works no
                 // matter which directory the tool was launched from.
-                var strFilePath = Path.Combine(wokingDir.ExeDirectory, "agro.exe");
+                var strFilePath = Path.Combine(workingDir.ExeDirectory, "agro.exe");
 
                 AppRunOnce agro = new AppRunOnce();
                 agro.Write("AutoGreen", strFilePath);
@@ -37,26 +37,26 @@ namespace aginit
             }
             finally
             {
-                sw_[1].Stop();
-                Console.WriteLine(string.Format("  Time: {0}ms", sw_[1].Elapsed.TotalMilliseconds));
+                stopwatches[1].Stop();
+                Console.WriteLine(string.Format("  Time: {0}ms", stopwatches[1].Elapsed.TotalMilliseconds));
             }
 
             Console.WriteLine("Run AutoGreenBG.exe ...");
-            sw_[1].Restart();
+            stopwatches[1].Restart();
             try
             {
-                var strFilePath = Path.Combine(wokingDir.ExeDirectory, "AutoGreenBG.exe");
+                var strFilePath = Path.Combine(workingDir.ExeDirectory, "AutoGreenBG.exe");
                 // If the background saver is not installed next to this tool, nothing is started
                 // and no error is printed.
                 if (File.Exists(strFilePath) == true)
                 {
                     AutoGreenConfig agConfig = new AutoGreenConfig();
-                    // Zero means no saving mode is set, and the saver is then not started.
-                    EnergySavingModes modes = 0x0;
-                    agConfig.ReadMode(ref modes);
+                    // None means no saving mode is set, and the saver is then not started.
+                    EnergySavingModes mode = EnergySavingModes.None;
+                    agConfig.ReadMode(ref mode);
 
                     if ((agConfig.IsEnableRunAfterUserLogon() == true) &&
-                        (modes != (EnergySavingModes)0))
+                        (mode != EnergySavingModes.None))
                     {
                         AppProcess agbg = new AppProcess();
                         agbg.Initialize(strFilePath);
@@ -75,12 +75,12 @@ namespace aginit
             }
             finally
             {
-                sw_[1].Stop();
-                Console.WriteLine(string.Format("  Time: {0}ms", sw_[1].Elapsed.TotalMilliseconds));
+                stopwatches[1].Stop();
+                Console.WriteLine(string.Format("  Time: {0}ms", stopwatches[1].Elapsed.TotalMilliseconds));
             }
 
-            sw_[0].Stop();
-            Console.WriteLine(string.Format("Main Time: {0}ms", sw_[0].Elapsed.TotalMilliseconds));
+            stopwatches[0].Stop();
+            Console.WriteLine(string.Format("Main Time: {0}ms", stopwatches[0].Elapsed.TotalMilliseconds));
         }
     }
 }
