@@ -150,7 +150,7 @@ namespace AutoGreenBG
 		private void InitObjects()
 		{
 			uint devRescanTimes = 0;
-			uint devRescScanTime = 0;
+			uint devScanTime = 0;
 
 			try
 			{
@@ -191,14 +191,14 @@ namespace AutoGreenBG
 				RescanTimes = devRescanTimes;
 
 				/* Load the settings of Device scan time - Units: Seconds */
-				m_autoGreenConfig.ReadDeviceScanTime(ref devRescScanTime);
+				m_autoGreenConfig.ReadDeviceScanTime(ref devScanTime);
 				// A stored 0 becomes 2 s here, while StartMonitorTimer and the change handler fall
 				// back to 3000 ms. Example: 5 becomes 5000 ms.
-				if (devRescScanTime == 0)
+				if (devScanTime == 0)
 				{
-					devRescScanTime = 2;
+					devScanTime = 2;
 				}
-				ScanTime = devRescScanTime * 1000;
+				ScanTime = devScanTime * 1000;
 			}
 			catch
 			{
